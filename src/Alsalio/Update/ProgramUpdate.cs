@@ -1,0 +1,264 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Net;
+using System.ComponentModel;
+using System.Net.Cache;
+using System.Drawing.Imaging;
+using System.Runtime.CompilerServices;
+
+namespace Alsalio.Update
+{
+    class ProgramUpdate
+    {      
+        public delegate void OnUpdateInfoHandler(UPDATEINFO uinfo);
+        public delegate void OnDownloadCompleteHandler(UPDATEINFO uinfo);
+        public delegate void OnDownloadProgressHandler(int percentage, long bytesreceived, long bytestotal);
+
+        private OnUpdateInfoHandler _onupdateinfo;
+        public event OnUpdateInfoHandler OnUpdateInfo
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+                add
+                { _onupdateinfo += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+                remove
+                { _onupdateinfo -= value; }
+        }
+        private OnDownloadCompleteHandler _ondownloadcomplete;
+        public event OnDownloadCompleteHandler OnDownloadComplete
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            { _ondownloadcomplete += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            { _ondownloadcomplete -= value; }
+        }
+        private OnDownloadProgressHandler _ondownloadprogress;
+        public event OnDownloadProgressHandler OnDownloadProgress
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            { _ondownloadprogress += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            { _ondownloadprogress -= value; }
+        }
+
+
+
+        private string PHPUpdateFile;
+        string SaveDestination;
+        
+       
+        string ProgramVersion;
+        string ProgramName;
+
+        private WebClient wcDownloadFile;
+        private UPDATEINFO UpdateInfo;
+
+        public int Progress
+        {
+            get;
+            protected set;
+        }
+
+
+        BackgroundWorker GetUpdateInfo = new BackgroundWorker();
+
+        public ProgramUpdate(string WebUpdateFile, string SaveFile, string Version, string programname)
+        {            
+            PHPUpdateFile = WebUpdateFile;
+            SaveDestination = SaveFile;         
+            ProgramVersion = Version;
+            ProgramName = programname;
+            UpdateInfo = new UPDATEINFO(true);
+            GetUpdateInfo.DoWork += new DoWorkEventHandler(GetUpdateInfo_DoWork);
+            GetUpdateInfo.WorkerReportsProgress = false;
+            GetUpdateInfo.WorkerSupportsCancellation = false;
+            GetUpdateInfo.RunWorkerCompleted += new RunWorkerCompletedEventHandler(GetUpdateInfo_RunWorkerCompleted);
+        }
+
+
+        ~ProgramUpdate()
+        {
+            GetUpdateInfo.Dispose();
+            if (wcDownloadFile != null && wcDownloadFile.IsBusy == true)
+            {
+                wcDownloadFile.CancelAsync();
+                while (wcDownloadFile != null && wcDownloadFile.IsBusy == true) { System.Threading.Thread.Sleep(50); }
+                if (wcDownloadFile != null)  {  wcDownloadFile.Dispose();  wcDownloadFile = null; }
+
+                try  { File.Delete(SaveDestination);  }
+                catch (Exception) { }              
+            }
+            else
+            {
+                if (wcDownloadFile != null) { wcDownloadFile.Dispose(); wcDownloadFile = null; }
+            }
+            
+        }
+
+        
+        public void SetUpdateInfo(UPDATEINFO uinfo)
+        {
+            UpdateInfo = uinfo;
+        }
+
+        public void Cancel()
+        {           
+            if (wcDownloadFile != null && wcDownloadFile.IsBusy == true)
+            {
+                wcDownloadFile.CancelAsync();
+                while (wcDownloadFile != null && wcDownloadFile.IsBusy == true) {  System.Threading.Thread.Sleep(50);   }
+                if (wcDownloadFile != null) { wcDownloadFile.Dispose(); wcDownloadFile = null; }
+
+                try   {  File.Delete(SaveDestination);  }
+                catch (Exception) {  }
+            }
+            else 
+            {
+                if (wcDownloadFile != null) 
+                {
+                    wcDownloadFile.Dispose();
+                    wcDownloadFile = null; 
+                }
+            }
+            
+        }
+
+        public bool IsBusy()
+        {
+            if (GetUpdateInfo.IsBusy == true ||   (wcDownloadFile != null && wcDownloadFile.IsBusy == true)  ) return true; else return false;
+        }
+
+        public bool IsDownloadComplete()
+        {
+            if (UpdateInfo.filedownloaded == true) return true; else return false;
+        }
+
+        public bool IsUpdateAvailable()
+        {
+            return UpdateInfo.Available;
+        }
+
+        public void DownloadUpdateFile()
+        {
+            if (wcDownloadFile == null || wcDownloadFile.IsBusy == false)
+            {
+                _ondownloadprogress?.Invoke(0, 0, 0);
+
+                try
+                {
+                    if (wcDownloadFile != null) { wcDownloadFile.Dispose(); wcDownloadFile = null; }
+                    wcDownloadFile = new WebClient();
+                    RequestCachePolicy rq = new RequestCachePolicy(RequestCacheLevel.Reload);
+                    wcDownloadFile.CachePolicy = rq;
+
+                    wcDownloadFile.DownloadFileCompleted += wcDownloadFile_DownloadFileCompleted;
+                    wcDownloadFile.DownloadProgressChanged += wcDownloadFile_DownloadProgressChanged;
+
+
+                    Uri u = new Uri(UpdateInfo.filename);
+                    wcDownloadFile.DownloadFileAsync(u, SaveDestination);
+                }
+                catch (Exception)
+                {
+                    if (wcDownloadFile != null) { wcDownloadFile.Dispose(); wcDownloadFile = null; }
+                    _ondownloadcomplete?.Invoke(UpdateInfo);
+                }
+            }
+        }
+
+        void wcDownloadFile_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        {
+            Progress = e.ProgressPercentage;
+            _ondownloadprogress?.Invoke(e.ProgressPercentage, e.BytesReceived, e.TotalBytesToReceive);
+        }
+
+
+
+        void wcDownloadFile_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {           
+            if (e.Cancelled == false && e.Error == null) UpdateInfo.filedownloaded = true;
+            else
+            {
+                try
+                {
+                    File.Delete(SaveDestination);
+                }
+                catch (Exception)
+                {
+
+
+                }
+                UpdateInfo.filedownloaded = false;
+            }
+            try
+            {
+                wcDownloadFile.Dispose(); wcDownloadFile = null;
+            }
+            catch (Exception)
+            {
+            }
+            _ondownloadcomplete?.Invoke(UpdateInfo);
+        }
+
+        public void CheckForUpdate()
+        {
+            if (!GetUpdateInfo.IsBusy)
+            {
+                GetUpdateInfo.RunWorkerAsync();
+            }
+        }
+        void GetUpdateInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            UpdateInfo = (UPDATEINFO)e.Result;
+            _onupdateinfo?.Invoke(UpdateInfo);
+        }
+
+        void GetUpdateInfo_DoWork(object sender, DoWorkEventArgs e)
+        {
+            UPDATEINFO uinfo = new UPDATEINFO(true);
+
+
+
+            try
+            {                
+                XmlTextReader reader;
+                reader = new XmlTextReader(PHPUpdateFile + "?version=" + ProgramVersion + "&programname="+ProgramName);
+                reader.DtdProcessing = DtdProcessing.Ignore;
+                while (reader.Read())
+                {
+                    switch (reader.NodeType)
+                    {
+                        case XmlNodeType.Element:
+            
+                            switch (reader.Name)
+                            {
+                                case "UpdateAvailable":    uinfo.Available = System.Convert.ToBoolean(reader.ReadElementContentAsString());  break;
+                                case "Version":  uinfo.Version = reader.ReadElementContentAsString();   break;
+                                case "Date": uinfo.Date = System.Convert.ToDateTime(reader.ReadElementContentAsString()); break;                                
+                                case "UpdateFile":  uinfo.filename = reader.ReadElementContentAsString(); break;                               
+                                case "Info": uinfo.Details = reader.ReadElementContentAsString(); break;
+                            }
+                            
+                            break;
+
+                    }
+                }
+                reader.Close();
+            }
+            catch (Exception ex)
+            {
+                uinfo = new UPDATEINFO(true);
+                uinfo.Error = ex.Message;
+            }
+
+
+
+            e.Result = uinfo;
+        }
+    }
+}
