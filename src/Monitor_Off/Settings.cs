@@ -161,9 +161,8 @@ namespace Monitor_Off
             }
             else
             {
-                // Checks the current filename, not the local file; the folders are created only
-                // when that file is missing.
-                if (!File.Exists(filename))
+                // The folders are created only when the local file is missing.
+                if (!File.Exists(localsettingsfile))
                 {
                     try
                     {

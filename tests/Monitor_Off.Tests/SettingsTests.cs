@@ -9,6 +9,28 @@ namespace Monitor_Off.Tests
     public class SettingsTests
     {
         [Fact]
+        public void ProgramFolderFile_IsUsedWhileItPointsToItself_ThenHandsOverToTheLocalFile()
+        {
+            using (Run run = new Run())
+            {
+                string folder = Path.Combine(run.Home, "program");
+                Directory.CreateDirectory(folder);
+                Settings settings = new Settings(Settings.LOCATION.FORCE_APPFOLDER, folder);
+                settings.iDelayToOff = 42;
+                settings.Save();
+                Assert.Equal(42, new Settings(Settings.LOCATION.AUTO, folder).iDelayToOff);
+                Assert.Contains("<DelayToOff>42</DelayToOff>", File.ReadAllText(Path.Combine(folder, "monoff.cfg")));
+
+                Assert.True(settings.ChangeSaveLocation(false));
+                settings.iDelayToOff = 7;
+                settings.Save();
+                Assert.Contains("<SaveSettingsInProgramFolder>False</SaveSettingsInProgramFolder>", File.ReadAllText(Path.Combine(folder, "monoff.cfg")));
+                Assert.Equal(7, new Settings(Settings.LOCATION.AUTO, folder).iDelayToOff);
+                Assert.Contains("<DelayToOff>7</DelayToOff>", run.Config());
+            }
+        }
+
+        [Fact]
         public void CorruptFile_GivesTheDefaults()
         {
             using (Run run = new Run())
