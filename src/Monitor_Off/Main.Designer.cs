@@ -50,6 +50,8 @@ namespace Monitor_Off
             this.cmbSSHotKeyMod2 = new ComboBox();
             this.cmbSSHotKeyLetter = new ComboBox();
             this.lblStats = new Label();
+            this.btnCheckUpdates = new Button();
+            this.progressUpdate = new ProgressBar();
             this.btnSave = new Button();
             this.notifyIcon = new NotifyIcon(this.components);
             this.trayMenu = new ContextMenuStrip(this.components);
@@ -155,6 +157,15 @@ namespace Monitor_Off
             this.lblStats.Location = new Point(12, 266);
             this.lblStats.Name = "lblStats";
 
+            this.btnCheckUpdates.Location = new Point(12, 292);
+            this.btnCheckUpdates.Name = "btnCheckUpdates";
+            this.btnCheckUpdates.Size = new Size(120, 23);
+            this.btnCheckUpdates.Text = "Check for updates";
+            this.btnCheckUpdates.Click += new System.EventHandler(this.btnCheckUpdates_Click);
+
+            this.progressUpdate.Location = new Point(140, 292);
+            this.progressUpdate.Name = "progressUpdate";
+            this.progressUpdate.Size = new Size(146, 23);
 
             this.btnSave.Location = new Point(292, 292);
             this.btnSave.Name = "btnSave";
@@ -215,6 +226,8 @@ namespace Monitor_Off
             this.Controls.Add(this.cmbSSHotKeyMod2);
             this.Controls.Add(this.cmbSSHotKeyLetter);
             this.Controls.Add(this.lblStats);
+            this.Controls.Add(this.btnCheckUpdates);
+            this.Controls.Add(this.progressUpdate);
             this.Controls.Add(this.btnSave);
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
@@ -251,6 +264,8 @@ namespace Monitor_Off
         private ComboBox cmbSSHotKeyMod2;
         private ComboBox cmbSSHotKeyLetter;
         private Label lblStats;
+        private Button btnCheckUpdates;
+        private ProgressBar progressUpdate;
         private Button btnSave;
         private NotifyIcon notifyIcon;
         private ContextMenuStrip trayMenu;

@@ -1,12 +1,15 @@
 using System;
+using System.Configuration;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Alsalio.Update;
 
 namespace Monitor_Off
 {
     /// <summary>
-    /// The main window: it shows and saves the settings and keeps the tray icon and the
-    /// hotkeys.
+    /// The main window: it shows and saves the settings, keeps the tray icon and the hotkeys, and
+    /// checks for updates.
     /// </summary>
     partial class Main : Form
     {
@@ -14,12 +17,18 @@ namespace Monitor_Off
         const int HOTKEY_MONITOROFF = 1;
         const int HOTKEY_SCREENSAVER = 2;
 
+        //Address of the update server, from the program's .config file
+        static readonly string UpdateAddress = ConfigurationManager.AppSettings["UpdateAddress"];
+
         [DllImport("user32.dll")]
         static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vk);
         [DllImport("user32.dll")]
         static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
         private Settings configuration;
+        private ProgramUpdate update;
+        private string updateFile;
+        private bool bManualUpdateCheck = false;
         private bool bExit = false;
 
         public Main()
@@ -67,6 +76,16 @@ namespace Monitor_Off
             notifyIcon.Icon = System.Drawing.SystemIcons.Application;
             notifyIcon.Visible = configuration.bRunInTray;
             RegisterHotKeys();
+
+            updateFile = configuration.GetSettingsFolder() + "\\MonitorOffUpdate.exe";
+            update = new ProgramUpdate(UpdateAddress, updateFile, GetVersion(), "Monitor_Off");
+            update.OnUpdateInfo += update_OnUpdateInfo;
+            update.OnDownloadProgress += update_OnDownloadProgress;
+            update.OnDownloadComplete += update_OnDownloadComplete;
+            if (configuration.bAutomaticallyCheckForUpdates)
+            {
+                update.CheckForUpdate();
+            }
         }
 
         private void ShowStats()
@@ -236,6 +255,10 @@ namespace Monitor_Off
                 configuration.iPosY = Top;
             }
             configuration.Save();
+            if (update.IsBusy())
+            {
+                update.Cancel();
+            }
         }
 
         private void Main_FormClosed(object sender, FormClosedEventArgs e)
@@ -243,6 +266,53 @@ namespace Monitor_Off
             UnregisterHotKey(Handle, HOTKEY_MONITOROFF);
             UnregisterHotKey(Handle, HOTKEY_SCREENSAVER);
             notifyIcon.Visible = false;
+        }
+
+        private void btnCheckUpdates_Click(object sender, EventArgs e)
+        {
+            bManualUpdateCheck = true;
+            update.CheckForUpdate();
+        }
+
+        /// <summary>
+        /// An error or "no newer version" is told only when the check was asked for by hand.
+        /// </summary>
+        private void update_OnUpdateInfo(UPDATEINFO uinfo)
+        {
+            bool manual = bManualUpdateCheck;
+            bManualUpdateCheck = false;
+            if (uinfo.Error != "")
+            {
+                if (manual) MessageBox.Show("The update check failed: " + uinfo.Error, "Monitor Off Utility", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else if (!uinfo.Available)
+            {
+                if (manual) MessageBox.Show("There is no newer version.", "Monitor Off Utility", MessageBoxButtons.OK);
+            }
+            else if (MessageBox.Show("Version " + uinfo.Version + " of " + uinfo.Date.ToShortDateString() + " is available:\r\n\r\n" + uinfo.Details + "\r\n\r\nDownload it now?", "Monitor Off Utility", MessageBoxButtons.YesNo) == DialogResult.Yes)
+            {
+                update.DownloadUpdateFile();
+            }
+        }
+
+        private void update_OnDownloadProgress(int percentage, long bytesreceived, long bytestotal)
+        {
+            progressUpdate.Value = percentage;
+        }
+
+        /// <summary>
+        /// Starts the downloaded updater and ends the program so that it can be replaced.
+        /// </summary>
+        private void update_OnDownloadComplete(UPDATEINFO uinfo)
+        {
+            if (!update.IsDownloadComplete())
+            {
+                MessageBox.Show("The update could not be downloaded.", "Monitor Off Utility", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            Process.Start(updateFile);
+            bExit = true;
+            Close();
         }
     }
 }
