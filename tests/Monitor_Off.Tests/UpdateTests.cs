@@ -12,7 +12,7 @@ namespace Monitor_Off.Tests
 {
     /// <summary>
     /// Job 14: ProgramUpdate as Main uses it, against a local HTTP listener that has version
-    /// 2.0.0.0 and its file.
+    /// 2.0.0.0 and its file, and answers without whitespace between the elements.
     /// </summary>
     public class UpdateTests
     {
@@ -53,8 +53,8 @@ namespace Monitor_Off.Tests
                     try { context = listener.GetContext(); }
                     catch (HttpListenerException) { return; }
                     string body = context.Request.Url.AbsolutePath == "/file" ? "new program"
-                        : "<Update>\n<UpdateAvailable>" + (new Version(context.Request.QueryString["version"]) < new Version("2.0.0.0"))
-                        + "</UpdateAvailable>\n<Version>2.0.0.0</Version>\n<Date>2026-12-01</Date>\n<UpdateFile>" + server + "file</UpdateFile>\n<Info>Faster</Info>\n</Update>";
+                        : "<Update><UpdateAvailable>" + (new Version(context.Request.QueryString["version"]) < new Version("2.0.0.0"))
+                        + "</UpdateAvailable><Version>2.0.0.0</Version><Date>2026-12-01</Date><UpdateFile>" + server + "file</UpdateFile><Info>Faster</Info></Update>";
                     byte[] bytes = Encoding.UTF8.GetBytes(body);
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();

@@ -181,6 +181,7 @@ namespace Alsalio.Update
 
         void wcDownloadFile_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {           
+            if (sender != wcDownloadFile) return;
             if (e.Cancelled == false && e.Error == null) UpdateInfo.filedownloaded = true;
             else
             {
@@ -224,12 +225,12 @@ namespace Alsalio.Update
 
 
 
+            XmlTextReader reader = null;
             try
             {                
-                XmlTextReader reader;
                 reader = new XmlTextReader(PHPUpdateFile + "?version=" + ProgramVersion + "&programname="+ProgramName);
                 reader.DtdProcessing = DtdProcessing.Ignore;
-                while (reader.Read())
+                while (!reader.EOF)
                 {
                     switch (reader.NodeType)
                     {
@@ -242,16 +243,18 @@ namespace Alsalio.Update
                                 case "Date": uinfo.Date = System.Convert.ToDateTime(reader.ReadElementContentAsString()); break;                                
                                 case "UpdateFile":  uinfo.filename = reader.ReadElementContentAsString(); break;                               
                                 case "Info": uinfo.Details = reader.ReadElementContentAsString(); break;
+                                default: reader.Read(); break;
                             }
                             
                             break;
-
+                        default: reader.Read(); break;
                     }
                 }
                 reader.Close();
             }
             catch (Exception ex)
             {
+                if (reader != null) reader.Close();
                 uinfo = new UPDATEINFO(true);
                 uinfo.Error = ex.Message;
             }
