@@ -138,8 +138,9 @@ namespace Monitor_Off
             Save();
         }
         /// <summary>
-        /// Returns false and changes nothing if the new location cannot be written or its folders
-        /// cannot be created.
+        /// Returns false if the new location cannot be written or its folders cannot be created.
+        /// A failed probe write or folder leaves everything as it was; a failed last Save comes
+        /// after the switch.
         /// </summary>
         public bool ChangeSaveLocation(bool SaveInStartupFolder) //False=local user AppDatacfolder, true = program executable folder
         {
@@ -189,8 +190,7 @@ namespace Monitor_Off
 
             // In the true branch this is the first write to the program folder. In the false
             // branch it writes the local file.
-            Save();
-            return true;
+            return Save() == IO_ERROR.OK;
         }
         internal string GetSettingsFolder()
         {
@@ -244,7 +244,7 @@ namespace Monitor_Off
             try
             {
                 tr = new XmlTextReader(filename);
-                while (tr.Read())
+                while (!tr.EOF)
                 {
                     if (tr.NodeType == XmlNodeType.Element)
                     {
@@ -323,8 +323,12 @@ namespace Monitor_Off
                             case "StatsStartScreenSaver":
                                 iStats_StartScreenSaver = tr.ReadElementContentAsInt();
                                 break;
+                            default:
+                                tr.Read();
+                                break;
                         }
                     }
+                    else tr.Read();
                 }
                 tr.Close();
             }

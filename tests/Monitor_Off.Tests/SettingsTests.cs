@@ -31,6 +31,20 @@ namespace Monitor_Off.Tests
         }
 
         [Fact]
+        public void FileWithoutWhitespaceBetweenElements_IsReadWhole()
+        {
+            using (Run run = new Run())
+            {
+                Settings settings = Run.Settings();
+                File.WriteAllText(Path.Combine(run.Home, "data", "Alsalio", "Monitor Off Utility", "monoff.cfg"),
+                    "<Alsalio><Monitor_Off_Utility_Settings><PosX>5</PosX><DelayToOff>25</DelayToOff></Monitor_Off_Utility_Settings></Alsalio>");
+                Assert.Equal(Settings.IO_ERROR.OK, settings.Load());
+                Assert.Equal(5, settings.iPosX);
+                Assert.Equal(25, settings.iDelayToOff);
+            }
+        }
+
+        [Fact]
         public void CorruptFile_GivesTheDefaults()
         {
             using (Run run = new Run())
