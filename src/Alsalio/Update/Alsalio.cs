@@ -1,3 +1,4 @@
+#pragma warning disable 1591
 using System;
 
 namespace Alsalio.Update
@@ -25,3 +26,4 @@ namespace Alsalio.Update
         }
     }
 }
+#pragma warning restore 1591
