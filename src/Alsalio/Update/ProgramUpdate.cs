@@ -4,8 +4,6 @@ using System.Xml;
 using System.Net;
 using System.ComponentModel;
 using System.Net.Cache;
-using System.Drawing.Imaging;
-using System.Runtime.CompilerServices;
 
 namespace Alsalio.Update
 {
@@ -15,36 +13,9 @@ namespace Alsalio.Update
         public delegate void OnDownloadCompleteHandler(UPDATEINFO uinfo);
         public delegate void OnDownloadProgressHandler(int percentage, long bytesreceived, long bytestotal);
 
-        private OnUpdateInfoHandler _onupdateinfo;
-        public event OnUpdateInfoHandler OnUpdateInfo
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-                add
-                { _onupdateinfo += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-                remove
-                { _onupdateinfo -= value; }
-        }
-        private OnDownloadCompleteHandler _ondownloadcomplete;
-        public event OnDownloadCompleteHandler OnDownloadComplete
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add
-            { _ondownloadcomplete += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove
-            { _ondownloadcomplete -= value; }
-        }
-        private OnDownloadProgressHandler _ondownloadprogress;
-        public event OnDownloadProgressHandler OnDownloadProgress
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add
-            { _ondownloadprogress += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove
-            { _ondownloadprogress -= value; }
-        }
+        public event OnUpdateInfoHandler OnUpdateInfo;
+        public event OnDownloadCompleteHandler OnDownloadComplete;
+        public event OnDownloadProgressHandler OnDownloadProgress;
 
 
 
@@ -147,26 +118,24 @@ namespace Alsalio.Update
         {
             if (wcDownloadFile == null || wcDownloadFile.IsBusy == false)
             {
-                _ondownloadprogress?.Invoke(0, 0, 0);
+                OnDownloadProgress?.Invoke(0, 0, 0);
 
                 try
                 {
                     if (wcDownloadFile != null) { wcDownloadFile.Dispose(); wcDownloadFile = null; }
                     wcDownloadFile = new WebClient();
-                    RequestCachePolicy rq = new RequestCachePolicy(RequestCacheLevel.Reload);
-                    wcDownloadFile.CachePolicy = rq;
+                    wcDownloadFile.CachePolicy = new RequestCachePolicy(RequestCacheLevel.Reload);
 
                     wcDownloadFile.DownloadFileCompleted += wcDownloadFile_DownloadFileCompleted;
                     wcDownloadFile.DownloadProgressChanged += wcDownloadFile_DownloadProgressChanged;
 
 
-                    Uri u = new Uri(UpdateInfo.filename);
-                    wcDownloadFile.DownloadFileAsync(u, SaveDestination);
+                    wcDownloadFile.DownloadFileAsync(new Uri(UpdateInfo.filename), SaveDestination);
                 }
                 catch (Exception)
                 {
                     if (wcDownloadFile != null) { wcDownloadFile.Dispose(); wcDownloadFile = null; }
-                    _ondownloadcomplete?.Invoke(UpdateInfo);
+                    OnDownloadComplete?.Invoke(UpdateInfo);
                 }
             }
         }
@@ -174,7 +143,7 @@ namespace Alsalio.Update
         void wcDownloadFile_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             Progress = e.ProgressPercentage;
-            _ondownloadprogress?.Invoke(e.ProgressPercentage, e.BytesReceived, e.TotalBytesToReceive);
+            OnDownloadProgress?.Invoke(e.ProgressPercentage, e.BytesReceived, e.TotalBytesToReceive);
         }
 
 
@@ -203,7 +172,7 @@ namespace Alsalio.Update
             catch (Exception)
             {
             }
-            _ondownloadcomplete?.Invoke(UpdateInfo);
+            OnDownloadComplete?.Invoke(UpdateInfo);
         }
 
         public void CheckForUpdate()
@@ -216,7 +185,7 @@ namespace Alsalio.Update
         void GetUpdateInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             UpdateInfo = (UPDATEINFO)e.Result;
-            _onupdateinfo?.Invoke(UpdateInfo);
+            OnUpdateInfo?.Invoke(UpdateInfo);
         }
 
         void GetUpdateInfo_DoWork(object sender, DoWorkEventArgs e)
