@@ -39,8 +39,7 @@ namespace Monitor_Off
             {
                 try
                 {
-                    int value = int.Parse(argz[1]);
-                    SetStartWithWindows(value);
+                    SetStartWithWindows(int.Parse(argz[1]));
                     return 0;
                 }
                 catch (Exception)
@@ -194,8 +193,7 @@ namespace Monitor_Off
                 if (mode == 0)
                 {
                     //Sleep for "seconds" number of seconds
-                    int total_seconds = seconds * 1000;
-                    Thread.Sleep(total_seconds);
+                    Thread.Sleep(seconds * 1000);
 
                     //Turn off monitors
                     Form f = new Form();
@@ -330,13 +328,12 @@ namespace Monitor_Off
         /// </summary>
         static void SetStartWithWindows(int value)
         {
-            string path = Application.ExecutablePath;
             RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             if (value == 0)
             {
                 try
                 {
-                    rk.SetValue("Alsalio Monitor Off Utility", path);
+                    rk.SetValue("Alsalio Monitor Off Utility", Application.ExecutablePath);
                 }
                 catch (Exception)
                 {
