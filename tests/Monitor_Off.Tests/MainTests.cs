@@ -8,7 +8,7 @@ using static Monitor_Off.Tests.Run;
 namespace Monitor_Off.Tests
 {
     /// <summary>
-    /// Jobs 11-13: the main window's settings, tray icon and hotkeys.
+    /// The main window's settings, tray icon and hotkeys.
     /// </summary>
     public class MainTests
     {

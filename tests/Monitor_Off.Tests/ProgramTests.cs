@@ -9,7 +9,7 @@ using static Monitor_Off.Tests.Run;
 namespace Monitor_Off.Tests
 {
     /// <summary>
-    /// Jobs 1-10: the starts that Program.cs reads from its command line.
+    /// The starts that Program.cs reads from its command line.
     /// </summary>
     public class ProgramTests
     {

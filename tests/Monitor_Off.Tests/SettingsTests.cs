@@ -4,7 +4,7 @@ using Xunit;
 namespace Monitor_Off.Tests
 {
     /// <summary>
-    /// Job 3: where Settings reads and writes monoff.cfg.
+    /// Where Settings reads and writes monoff.cfg.
     /// </summary>
     public class SettingsTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Monitor_Off.Tests
 {
     /// <summary>
-    /// Job 14: ProgramUpdate as Main uses it, against a local HTTP listener that has version
+    /// ProgramUpdate as Main uses it, against a local HTTP listener that has version
     /// 2.0.0.0 and its file, and answers without whitespace between the elements.
     /// </summary>
     public class UpdateTests
