@@ -32,9 +32,15 @@ namespace Monitor_Off.Tests
             Directory.Delete(Home, true);
         }
 
+        //The local settings file, under this run's local application data
+        public string ConfigFile()
+        {
+            return Path.Combine(Home, "data", "Alsalio", "Monitor Off Utility", "monoff.cfg");
+        }
+
         public string Config()
         {
-            return File.ReadAllText(Path.Combine(Home, "data", "Alsalio", "Monitor Off Utility", "monoff.cfg"));
+            return File.ReadAllText(ConfigFile());
         }
 
         //In this process Application.StartupPath is the test host's folder

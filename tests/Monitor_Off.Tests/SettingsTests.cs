@@ -36,7 +36,7 @@ namespace Monitor_Off.Tests
             using (Run run = new Run())
             {
                 Settings settings = Run.Settings();
-                File.WriteAllText(Path.Combine(run.Home, "data", "Alsalio", "Monitor Off Utility", "monoff.cfg"),
+                File.WriteAllText(run.ConfigFile(),
                     "<Alsalio><Monitor_Off_Utility_Settings><PosX>5</PosX><DelayToOff>25</DelayToOff></Monitor_Off_Utility_Settings></Alsalio>");
                 Assert.Equal(Settings.IO_ERROR.OK, settings.Load());
                 Assert.Equal(5, settings.iPosX);
@@ -50,7 +50,7 @@ namespace Monitor_Off.Tests
             using (Run run = new Run())
             {
                 Settings settings = Run.Settings();
-                File.WriteAllText(Path.Combine(run.Home, "data", "Alsalio", "Monitor Off Utility", "monoff.cfg"),
+                File.WriteAllText(run.ConfigFile(),
                     "<Alsalio>\n<PosX>5</PosX>\n<DelayToOff>soon</DelayToOff>\n</Alsalio>");
                 Assert.Equal(Settings.IO_ERROR.CORRUPT, settings.Load());
                 Assert.Equal(50, settings.iPosX);
